@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+
+namespace Common.Collections.ObjectModel
+{
+    /// <summary>
+    /// Pairs a source collection with a converter taking an item and its index, and forwards the
+    /// source's property change events.
+    /// </summary>
+    public class ObservableCollectionWrapper<T1, T2> : INotifyCollectionChanged, INotifyPropertyChanged
+    {
+        private ObservableCollection<T1> collection;
+        private Func<T1, int, T2> convert;
+
+        public ObservableCollectionWrapper(ObservableCollection<T1> collection, Func<T1, int, T2> convert)
+        {
+            this.collection = collection;
+            this.convert = convert;
+
+            ((INotifyPropertyChanged)this.collection).PropertyChanged += new PropertyChangedEventHandler(ObservableCollection_PropertyChanged);
+            this.collection.CollectionChanged += new NotifyCollectionChangedEventHandler(ObservableCollection_CollectionChanged);
+        }
+
+        /// <summary>
+        /// Builds converted copies of the new and old items, each numbered from its starting index.
+        /// NewItems or OldItems are null for some actions, such as Reset or a Remove's new items,
+        /// so those paths throw.
+        /// </summary>
+        void ObservableCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (CollectionChanged != null)
+            {
+                int index = e.NewStartingIndex;
+                List<T2> init_new = new List<T2>(e.NewItems.Count);
+                foreach (T1 item in e.NewItems)
+                {
+                    init_new.Add(convert(item, index++));
+                }
+                index = e.OldStartingIndex;
+                List<T2> init_old = new List<T2>(e.OldItems.Count);
+                foreach (T1 item in e.OldItems)
+                {
+                    init_old.Add(convert(item, index++));
+                }
+                // No CollectionChanged event is raised from these branches.
+                switch (e.Action)
+                {
+                    case NotifyCollectionChangedAction.Add:
+                        break;
+                    case NotifyCollectionChangedAction.Remove:
+                        break;
+                    case NotifyCollectionChangedAction.Replace:
+                        break;
+                    case NotifyCollectionChangedAction.Move:
+                        break;
+                    case NotifyCollectionChangedAction.Reset:
+                        break;
+                }
+            }
+        }
+
+        void ObservableCollection_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (PropertyChanged != null)
+            {
+                PropertyChanged(this, e);
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        public event NotifyCollectionChangedEventHandler CollectionChanged;
+    }
+}
