@@ -18,7 +18,7 @@ namespace Common.UI.Xaml.Controls
         /// </summary>
         ManualResetEvent closing = new ManualResetEvent(true);
         T result;
-        Popup popup;
+        Windows.UI.Xaml.Controls.Primitives.Popup popup;
         public event EventHandler DialogShow;
         protected virtual void OnDialogShow(EventArgs e) => DialogShow?.Invoke(this, e);
 
@@ -48,7 +48,7 @@ namespace Common.UI.Xaml.Controls
                 // window resizes do not change the page size.
                 if (popup == null)
                 {
-                    popup = new Popup();
+                    popup = new Windows.UI.Xaml.Controls.Primitives.Popup();
                     var size = CoreWindow.GetForCurrentThread().Bounds;
                     Width = size.Width;
                     Height = size.Height;

@@ -9,7 +9,6 @@ using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Data;
 using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
-using Common.Mvvm;
 using ICommand = System.Windows.Input.ICommand;
 
 namespace Common.UI.Xaml.Controls.Extensions

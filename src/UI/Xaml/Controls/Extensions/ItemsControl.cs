@@ -1,7 +1,6 @@
 using Windows.UI.Core;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
-using Common.Mvvm;
 
 namespace Common.UI.Xaml.Controls.Extensions
 {
