@@ -1,6 +1,7 @@
 using Windows.UI.Core;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Data;
 
 namespace Common.UI.Xaml.Controls.Extensions
 {
@@ -54,9 +55,17 @@ namespace Common.UI.Xaml.Controls.Extensions
             o.Style = (index & 1) == 0 ? GetEvenStyle(o) : GetOddStyle(o);
         }
 
+        /// <summary>
+        /// Bound to the element's own DataContext, so each new item, including a recycled
+        /// container, reaches the DataSourceInternal callback and is restyled.
+        /// </summary>
         static void EnsureSubscription(FrameworkElement o)
         {
-            
+            o.SetBinding(DataSourceInternalProperty, new Binding
+            {
+                Source = o,
+                Path = new PropertyPath(nameof(FrameworkElement.DataContext))
+            });
         }
 
         public static readonly DependencyProperty EvenStyleProperty = DependencyProperty.RegisterAttached("EvenStyle", typeof(Style), typeof(ItemsControl),
