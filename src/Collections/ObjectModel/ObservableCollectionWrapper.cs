@@ -25,38 +25,50 @@ namespace Common.Collections.ObjectModel
         }
 
         /// <summary>
-        /// Builds converted copies of the new and old items, each numbered from its starting index.
-        /// NewItems or OldItems are null for some actions, such as Reset or a Remove's new items,
-        /// so those paths throw.
+        /// Builds converted copies of the new and old items, each numbered from its starting index,
+        /// and raises the change with them at the source's indexes. A list the event lacks, such as
+        /// a Remove's new items, stays null.
         /// </summary>
         void ObservableCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (CollectionChanged != null)
             {
                 int index = e.NewStartingIndex;
-                List<T2> init_new = new List<T2>(e.NewItems.Count);
-                foreach (T1 item in e.NewItems)
+                List<T2> init_new = null;
+                if (e.NewItems != null)
                 {
-                    init_new.Add(convert(item, index++));
+                    init_new = new List<T2>(e.NewItems.Count);
+                    foreach (T1 item in e.NewItems)
+                    {
+                        init_new.Add(convert(item, index++));
+                    }
                 }
                 index = e.OldStartingIndex;
-                List<T2> init_old = new List<T2>(e.OldItems.Count);
-                foreach (T1 item in e.OldItems)
+                List<T2> init_old = null;
+                if (e.OldItems != null)
                 {
-                    init_old.Add(convert(item, index++));
+                    init_old = new List<T2>(e.OldItems.Count);
+                    foreach (T1 item in e.OldItems)
+                    {
+                        init_old.Add(convert(item, index++));
+                    }
                 }
-                // No CollectionChanged event is raised from these branches.
                 switch (e.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
+                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, init_new, e.NewStartingIndex));
                         break;
                     case NotifyCollectionChangedAction.Remove:
+                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, init_old, e.OldStartingIndex));
                         break;
                     case NotifyCollectionChangedAction.Replace:
+                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, init_new, init_old, e.NewStartingIndex));
                         break;
                     case NotifyCollectionChangedAction.Move:
+                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, init_new, e.NewStartingIndex, e.OldStartingIndex));
                         break;
                     case NotifyCollectionChangedAction.Reset:
+                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action));
                         break;
                 }
             }
