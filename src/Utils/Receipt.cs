@@ -5,14 +5,14 @@ using System.Xml.Serialization;
 namespace Common.Utils
 {
     /// <summary>
-    /// Store purchase receipt; parsing uses the type's default XML namespace, so the elements must
-    /// match that namespace.
+    /// Store purchase receipt; parsing expects the Store receipt namespace that real receipts put on
+    /// the Receipt element.
     /// </summary>
     public class Receipt
     {
         public static Receipt CreateFromString(string s)
         {
-            return XmlSerializer<Receipt>.DeserializeFromString(s);
+            return XmlSerializer<Receipt>.DeserializeFromString(s, "http://schemas.microsoft.com/windows/2012/store/receipt");
         }
 
         [XmlAttribute]
