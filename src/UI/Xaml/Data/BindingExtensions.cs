@@ -23,10 +23,10 @@ namespace Common.UI.Xaml.Data
         }
 
         /// <summary>
-        /// Calls that pass no source and no mode match both overloads and will not compile.
+        /// Taken when a mode is passed without a source; the binding uses the DataContext.
         /// </summary>
         public static void SetBinding(this DependencyObject obj, DependencyProperty prop, string path,
-            BindingMode mode = BindingMode.OneWay)
+            BindingMode mode)
         {
             BindingOperations.SetBinding(
                       obj,
