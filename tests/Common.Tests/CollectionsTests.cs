@@ -102,6 +102,11 @@ namespace Common.Tests
 
             source[0] = "y";
             Assert.Equal(2, events.Count);
+
+            // Removing x from the prefix pulls b back out of view, so b is reported as removed.
+            source.RemoveAt(0);
+            Assert.Equal(0, events[2].OldStartingIndex);
+            Assert.Equal("b", events[2].OldItems[0]);
         }
 
         [Fact]

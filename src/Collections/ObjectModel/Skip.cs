@@ -23,7 +23,7 @@ namespace Common.Collections.ObjectModel
 
         /// <summary>
         /// Translates source events to view indexes. A change inside the hidden prefix shifts items
-        /// into the view, so the event reports the items now at the view's start at index 0.
+        /// across the view's start, so the event reports the items that crossed it at index 0.
         /// </summary>
         private void coll_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -54,7 +54,9 @@ namespace Common.Collections.ObjectModel
                         }
                         else
                         {
-                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, coll.Cast<object>().Skip(count).Take(e.OldItems.Count).ToList(), 0);
+                            // Reads the list after the change, so these are the items the removal
+                            // pulled out of view, which now end the hidden prefix.
+                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, coll.Cast<object>().Skip(count - e.OldItems.Count).Take(e.OldItems.Count).ToList(), 0);
                         }
                         break;
                     case NotifyCollectionChangedAction.Replace:
