@@ -52,24 +52,26 @@ namespace Common
 
         public static T Deserialize(Stream stream, String ns = null)
         {
-            // Replaces the shared serializer, so the namespace sticks for all later calls on T,
-            // including those that pass none.
+            // A namespace gets a serializer of its own for this call, so the shared one keeps no
+            // namespace for later calls on T.
+            var serializer = xmlSerializer;
             if (!String.IsNullOrEmpty(ns))
             {
-                xmlSerializer = new System.Xml.Serialization.XmlSerializer(typeof(T), ns);
+                serializer = new System.Xml.Serialization.XmlSerializer(typeof(T), ns);
             }
 
-            return (T)xmlSerializer.Deserialize(stream);
+            return (T)serializer.Deserialize(stream);
         }
 
         public static T Deserialize(TextReader textReader, String ns = null)
         {
+            var serializer = xmlSerializer;
             if (!String.IsNullOrEmpty(ns))
             {
-                xmlSerializer = new System.Xml.Serialization.XmlSerializer(typeof(T), ns);
+                serializer = new System.Xml.Serialization.XmlSerializer(typeof(T), ns);
             }
 
-            return (T)xmlSerializer.Deserialize(textReader);
+            return (T)serializer.Deserialize(textReader);
         }
 
         public static T Deserialize(XmlReader xmlReader)

@@ -34,6 +34,8 @@ namespace Common.Tests
 
             Assert.Equal("Full", receipt.AppReceipt.LicenseType);
             Assert.Equal(new[] { "Product1", "Product2" }, receipt.ProductReceipt.Select(p => p.ProductId));
+            // The Store namespace applies to that parse alone, not to later calls without one.
+            Assert.Equal("2.0", XmlSerializer<Receipt>.DeserializeFromString("<Receipt Version=\"2.0\" />").Version);
         }
 
         [Fact]
