@@ -51,12 +51,13 @@ namespace Common.UI.Xaml
         public Frame RootFrame { get; private set; }
 
         bool initialized;
+        TaskCompletionSource<bool> initializedSource = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
         async Task Initialize()
         {
             if (!initialized)
             {
                 // Set before the first await so a second activation arriving during the privacy
-                // dialog does not run setup twice.
+                // dialog does not run setup twice; it waits below until the frame exists.
                 initialized = true;
 
                 // The privacy check runs before the frame exists; if it fails the process ends and
@@ -74,7 +75,9 @@ namespace Common.UI.Xaml
                 // thread's context.
                 TaskScheduler = TaskScheduler.FromCurrentSynchronizationContext();
                 dispatcher = CoreWindow.GetForCurrentThread().Dispatcher;
+                initializedSource.SetResult(true);
             }
+            await initializedSource.Task;
         }
 
         ApplicationViewState viewState;
