@@ -13,8 +13,8 @@ namespace Common.UI.Xaml.Controls
     public class Dialog<T> : Page, IDialog<T>
     {
         /// <summary>
-        /// Signalled means no show is in progress; ShowAsync resets it on entry and Return sets it,
-        /// so a second concurrent show is rejected.
+        /// Signalled means no show is in progress; ShowAsync resets it on entry and Return, or the
+        /// end of the show, sets it, so a second concurrent show is rejected.
         /// </summary>
         ManualResetEvent closing = new ManualResetEvent(true);
         T result;
@@ -70,6 +70,8 @@ namespace Common.UI.Xaml.Controls
             finally
             {
                 popup.IsOpen = false;
+                // A cancelled show never reaches Return, so the next show is allowed here.
+                closing.Set();
             }
         }
     }

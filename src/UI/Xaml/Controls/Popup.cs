@@ -56,7 +56,8 @@ namespace Common.UI.Xaml.Controls
         private void OnIsOpenChanged()
         {
             // The primitive popup is built only on the first IsOpen change. Later changes reach it
-            // through the IsOpen binding, so nothing else is needed here.
+            // through the IsOpen binding; here they only hold the window's resize handler while
+            // open, so a closed popup is not kept alive by the window.
             if (popup == null)
             {
                 popup = new global::Windows.UI.Xaml.Controls.Primitives.Popup();
@@ -92,6 +93,14 @@ namespace Common.UI.Xaml.Controls
                     Mode = BindingMode.TwoWay,
                 });
             }
+            else if (IsOpen)
+            {
+                // Catches up with resizes made while closed.
+                Window.Current.SizeChanged += Current_SizeChanged;
+                UpdatePopupPosition();
+            }
+            else
+                Window.Current.SizeChanged -= Current_SizeChanged;
         }
 
         /// <summary>
