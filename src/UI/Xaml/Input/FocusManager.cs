@@ -53,7 +53,7 @@ namespace Common.UI.Xaml.Input
         {
             // Runs on first access to the type, so that must happen on the UI thread where the
             // focused element can be read.
-            Current = (UIElement)Windows.UI.Xaml.Input.FocusManager.GetFocusedElement();
+            Current = Windows.UI.Xaml.Input.FocusManager.GetFocusedElement() as UIElement;
             UpdateFocusedElement();
         }
 
@@ -66,14 +66,14 @@ namespace Common.UI.Xaml.Input
             {
                 await Task.Delay(100);
 
-                // The cast throws if focus lands on a non-UIElement such as a Hyperlink.
-                Current = (UIElement)Windows.UI.Xaml.Input.FocusManager.GetFocusedElement();
+                // Focus on a non-UIElement such as a Hyperlink counts as no focused element.
+                Current = Windows.UI.Xaml.Input.FocusManager.GetFocusedElement() as UIElement;
             }
         }
 
         private static void current_LostFocus(object sender, RoutedEventArgs e)
         {
-            Current = (UIElement)Windows.UI.Xaml.Input.FocusManager.GetFocusedElement();
+            Current = Windows.UI.Xaml.Input.FocusManager.GetFocusedElement() as UIElement;
         }
 
         public static event EventHandler FocusChanged;

@@ -12,8 +12,7 @@ namespace Common.UI.Xaml.Controls.Extensions
         public static void SetClickStoryboard(DependencyObject obj, Storyboard value) => obj.SetValue(ClickStoryboardProperty, value);
 
         /// <summary>
-        /// Throws if the storyboard is cleared between attach and click, since the handler expects
-        /// a non-null value.
+        /// Attached only while a storyboard is set, so the value is non-null here.
         /// </summary>
         static void Button_Click(object sender, RoutedEventArgs e)
         {
@@ -23,15 +22,15 @@ namespace Common.UI.Xaml.Controls.Extensions
         }
 
         /// <summary>
-        /// Subscribes on every non-null assignment, so replacing one storyboard with another adds a
-        /// second Click handler and Begin runs twice per click.
+        /// Subscribes only on a null-to-value change, so replacing one storyboard with another keeps
+        /// a single Click handler.
         /// </summary>
         static void ClickStoryboard_Changed(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var button = (Windows.UI.Xaml.Controls.Primitives.ButtonBase)d;
             if (e.NewValue == null)
                 button.Click -= Button_Click;
-            else
+            else if (e.OldValue == null)
                 button.Click += Button_Click;
         }
     }

@@ -23,10 +23,10 @@ namespace Common.UI.Xaml.Controls.Extensions
             "DataContextInternal", typeof(object), typeof(Control), new PropertyMetadata(null,
                 (d, e) =>
                 {
-                    // Throws if DataContextChanged was never set, because the handler is invoked
-                    // without a null check.
+                    // The binding stays after DataContextChanged is cleared, so the handler may be
+                    // null here.
                     var handler = GetDataContextChanged(d);
-                    handler(d, EventArgs.Empty);
+                    handler?.Invoke(d, EventArgs.Empty);
                 }));
 
         public static readonly DependencyProperty DataContextChangedProperty = DependencyProperty.RegisterAttached(
@@ -34,8 +34,8 @@ namespace Common.UI.Xaml.Controls.Extensions
                 (d, e) =>
                 {
                     var element = (FrameworkElement)d;
-                    // Clearing the handler leaves the binding in place, so later context changes
-                    // call a null handler.
+                    // Clearing the handler leaves the binding in place; the callback above skips
+                    // the missing handler.
                     if (e.NewValue != null)
                         element.SetBinding(DataContextInternalProperty, new Binding
                         {
@@ -64,7 +64,10 @@ namespace Common.UI.Xaml.Controls.Extensions
                     };
                 }
                 else
+                {
                     c.SizeChanged -= ClipToBounds_SizeChanged;
+                    c.Clip = null;
+                }
             }));
 
         public static bool GetClipToBounds(DependencyObject obj) => (bool)obj.GetValue(ClipToBoundsProperty);

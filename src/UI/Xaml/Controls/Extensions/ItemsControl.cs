@@ -47,10 +47,12 @@ namespace Common.UI.Xaml.Controls.Extensions
             UIElement child = o;
             int index;
             // Walks up from the element until it reaches the item container the generator knows;
-            // if none is found before the root, GetParent's result decides what happens.
+            // if none is found before the root, the element keeps its style.
             do
             {
                 child = child.GetParent<UIElement>();
+                if (child == null)
+                    return;
             } while ((index = ic.ItemContainerGenerator.IndexFromContainer(child)) < 0);
             o.Style = (index & 1) == 0 ? GetEvenStyle(o) : GetOddStyle(o);
         }

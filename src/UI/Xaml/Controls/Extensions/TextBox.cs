@@ -62,7 +62,7 @@ namespace Common.UI.Xaml.Controls.Extensions
                 // just pushed, avoiding a needless Text set during the typing round trip.
                 if (ReferenceEquals(textBlock.Text, value) == false)
                 {
-                    textBlock.Text = value;
+                    textBlock.Text = value ?? string.Empty;
                 }
             }
         }
