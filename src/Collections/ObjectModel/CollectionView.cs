@@ -38,7 +38,7 @@ namespace Common.Collections.ObjectModel
             coll.CollectionChanged += new NotifyCollectionChangedEventHandler(coll_CollectionChanged);
             // Events are raised from the inner view, so listeners see indexes into the filtered
             // list, not the source.
-            coll_view.CollectionChanged += new NotifyCollectionChangedEventHandler(coll_store_CollectionChanged);
+            coll_view.CollectionChanged += new NotifyCollectionChangedEventHandler(coll_view_CollectionChanged);
             ((INotifyPropertyChanged)coll_view).PropertyChanged += new PropertyChangedEventHandler(CollectionView_PropertyChanged);
         }
 
@@ -50,7 +50,7 @@ namespace Common.Collections.ObjectModel
             }
         }
 
-        void coll_store_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        void coll_view_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (CollectionChanged != null)
             {

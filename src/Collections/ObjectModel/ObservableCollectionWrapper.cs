@@ -34,38 +34,38 @@ namespace Common.Collections.ObjectModel
             if (CollectionChanged != null)
             {
                 int index = e.NewStartingIndex;
-                List<T2> init_new = null;
+                List<T2> newItems = null;
                 if (e.NewItems != null)
                 {
-                    init_new = new List<T2>(e.NewItems.Count);
+                    newItems = new List<T2>(e.NewItems.Count);
                     foreach (T1 item in e.NewItems)
                     {
-                        init_new.Add(convert(item, index++));
+                        newItems.Add(convert(item, index++));
                     }
                 }
                 index = e.OldStartingIndex;
-                List<T2> init_old = null;
+                List<T2> oldItems = null;
                 if (e.OldItems != null)
                 {
-                    init_old = new List<T2>(e.OldItems.Count);
+                    oldItems = new List<T2>(e.OldItems.Count);
                     foreach (T1 item in e.OldItems)
                     {
-                        init_old.Add(convert(item, index++));
+                        oldItems.Add(convert(item, index++));
                     }
                 }
                 switch (e.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
-                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, init_new, e.NewStartingIndex));
+                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, newItems, e.NewStartingIndex));
                         break;
                     case NotifyCollectionChangedAction.Remove:
-                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, init_old, e.OldStartingIndex));
+                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, oldItems, e.OldStartingIndex));
                         break;
                     case NotifyCollectionChangedAction.Replace:
-                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, init_new, init_old, e.NewStartingIndex));
+                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, newItems, oldItems, e.NewStartingIndex));
                         break;
                     case NotifyCollectionChangedAction.Move:
-                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, init_new, e.NewStartingIndex, e.OldStartingIndex));
+                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, newItems, e.NewStartingIndex, e.OldStartingIndex));
                         break;
                     case NotifyCollectionChangedAction.Reset:
                         CollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action));

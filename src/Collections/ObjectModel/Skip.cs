@@ -11,13 +11,13 @@ namespace Common.Collections.ObjectModel
     /// </summary>
     public class Skip : IList, INotifyCollectionChanged
     {
-        private int count;
+        private int skip;
         private IList coll;
 
         public Skip(IList list, int skip)
         {
             ((INotifyCollectionChanged)list).CollectionChanged += new NotifyCollectionChangedEventHandler(coll_CollectionChanged);
-            this.count = skip;
+            this.skip = skip;
             this.coll = list;
         }
 
@@ -34,39 +34,39 @@ namespace Common.Collections.ObjectModel
                 {
                     case NotifyCollectionChangedAction.Add:
                         // Example: skip 2, add at source index 5 is reported at view index 3.
-                        if (e.NewStartingIndex >= this.count)
+                        if (e.NewStartingIndex >= this.skip)
                         {
-                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems, e.NewStartingIndex - this.count);
+                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems, e.NewStartingIndex - this.skip);
                         }
                         else
                         {
                             // Reads the list after the change, so these are items already moved
                             // into view by the insert.
-                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, coll.Cast<object>().Skip(count).Take(e.NewItems.Count).ToList(), 0);
+                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, coll.Cast<object>().Skip(skip).Take(e.NewItems.Count).ToList(), 0);
                         }
                         break;
                     case NotifyCollectionChangedAction.Move:
                         throw new NotImplementedException();
                     case NotifyCollectionChangedAction.Remove:
-                        if (e.OldStartingIndex >= this.count)
+                        if (e.OldStartingIndex >= this.skip)
                         {
-                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems, e.OldStartingIndex - this.count);
+                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems, e.OldStartingIndex - this.skip);
                         }
                         else
                         {
                             // Reads the list after the change, so these are the items the removal
                             // pulled out of view, which now end the hidden prefix.
-                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, coll.Cast<object>().Skip(count - e.OldItems.Count).Take(e.OldItems.Count).ToList(), 0);
+                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, coll.Cast<object>().Skip(skip - e.OldItems.Count).Take(e.OldItems.Count).ToList(), 0);
                         }
                         break;
                     case NotifyCollectionChangedAction.Replace:
-                        if (e.NewStartingIndex >= this.count)
+                        if (e.NewStartingIndex >= this.skip)
                         {
-                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, e.NewItems, e.OldItems, e.OldStartingIndex - this.count);
+                            ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, e.NewItems, e.OldItems, e.OldStartingIndex - this.skip);
                         }
-                        else if (e.NewStartingIndex + e.NewItems.Count > this.count)
+                        else if (e.NewStartingIndex + e.NewItems.Count > this.skip)
                         {
-                            int s = this.count - e.NewStartingIndex;
+                            int s = this.skip - e.NewStartingIndex;
                             ea = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, e.NewItems.Cast<object>().Skip(s).ToList(), e.OldItems.Cast<object>().Skip(s).ToList(), 0);
                         }
                         else
@@ -111,12 +111,12 @@ namespace Common.Collections.ObjectModel
         /// </summary>
         public int IndexOf(object value)
         {
-            return this.coll.IndexOf(value) - this.count;
+            return this.coll.IndexOf(value) - this.skip;
         }
 
         public void Insert(int index, object value)
         {
-            this.coll.Insert(index + this.count, value);
+            this.coll.Insert(index + this.skip, value);
         }
 
         public bool IsFixedSize
@@ -136,18 +136,18 @@ namespace Common.Collections.ObjectModel
 
         public void RemoveAt(int index)
         {
-            this.coll.RemoveAt(index + this.count);
+            this.coll.RemoveAt(index + this.skip);
         }
 
         public object this[int index]
         {
             get
             {
-                return this.coll[index + this.count];
+                return this.coll[index + this.skip];
             }
             set
             {
-                this.coll[index + this.count] = value;
+                this.coll[index + this.skip] = value;
             }
         }
 
@@ -155,7 +155,7 @@ namespace Common.Collections.ObjectModel
         {
             // Copies from the first visible item and stops at the end of the array without
             // throwing.
-            for (int i = this.count; i < this.coll.Count && index < array.Length; i++, index++)
+            for (int i = this.skip; i < this.coll.Count && index < array.Length; i++, index++)
             {
                 array.SetValue(this.coll[i], index);
             }
@@ -164,7 +164,7 @@ namespace Common.Collections.ObjectModel
         public int Count
         {
             // Clamped so a source shorter than skip gives 0 rather than a negative count.
-            get { return Math.Max(0, this.coll.Count - this.count); }
+            get { return Math.Max(0, this.coll.Count - this.skip); }
         }
 
         public bool IsSynchronized
@@ -179,7 +179,7 @@ namespace Common.Collections.ObjectModel
 
         public System.Collections.IEnumerator GetEnumerator()
         {
-            return this.coll.Cast<object>().Skip(this.count).GetEnumerator();
+            return this.coll.Cast<object>().Skip(this.skip).GetEnumerator();
         }
     }
 }
