@@ -76,7 +76,7 @@ namespace Common.UI.Xaml.Controls.Extensions
         static void ClipToBounds_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             var cc = (FrameworkElement)sender;
-            ((FrameworkElement)sender).Clip = new RectangleGeometry
+            cc.Clip = new RectangleGeometry
             {
                 Rect = new Rect(0, 0, cc.ActualWidth, cc.ActualHeight)
             };

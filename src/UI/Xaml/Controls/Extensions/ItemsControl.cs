@@ -43,7 +43,6 @@ namespace Common.UI.Xaml.Controls.Extensions
             if (ic == null)
                 return;
 
-            var itemGenerator = ic.ItemContainerGenerator;
             UIElement child = o;
             int index;
             // Walks up from the element until it reaches the item container the generator knows;

@@ -205,12 +205,12 @@ namespace Common.UI.Xaml.Controls.Extensions
             SupressCascadeEvents = true;
             try
             {
-                var selecteItemsService = ctrl.SelectedItems;
+                var selectedItems = ctrl.SelectedItems;
                 // Reset carries no item lists, so the whole selection is cleared rather than
                 // diffed.
                 if (e.Action == NotifyCollectionChangedAction.Reset)
                 {
-                    selecteItemsService.Clear();
+                    selectedItems.Clear();
                 }
                 else
                 {
@@ -220,14 +220,14 @@ namespace Common.UI.Xaml.Controls.Extensions
                     {
                         foreach (var item in e.OldItems)
                         {
-                            selecteItemsService.Remove(item);
+                            selectedItems.Remove(item);
                         }
                     }
                     if (e.NewItems != null)
                     {
                         foreach (var item in e.NewItems)
                         {
-                            selecteItemsService.Add(item);
+                            selectedItems.Add(item);
                         }
                     }
                 }
@@ -253,14 +253,14 @@ namespace Common.UI.Xaml.Controls.Extensions
             SupressCascadeEvents = true;
             try
             {
-                var items2 = (IList)GetSelectedItems(ctrl);
+                var selectedItems = GetSelectedItems(ctrl);
                 foreach (var item in e.RemovedItems)
                 {
-                    items2.Remove(item);
+                    selectedItems.Remove(item);
                 }
                 foreach (var item in e.AddedItems)
                 {
-                    items2.Add(item);
+                    selectedItems.Add(item);
                 }
             }
             finally

@@ -35,7 +35,7 @@ namespace Common.UI.Xaml.Controls.Extensions
             obj.SetValue(ActualTextProperty, value);
         }
 
-        private static void TextBlock_TextChanged(object sender, TextChangedEventArgs e)
+        private static void TextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             //set the value of the property
             var element = (Windows.UI.Xaml.Controls.TextBox)sender;
@@ -49,20 +49,20 @@ namespace Common.UI.Xaml.Controls.Extensions
         private static void ActualTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             //hack: because of a binding issue the updated text does match for longer texts, sometimes we need to directly set the propertyValue
-            var textBlock = (Windows.UI.Xaml.Controls.TextBox)d;
+            var textBox = (Windows.UI.Xaml.Controls.TextBox)d;
             var value = (string)e.NewValue;
             if (e.OldValue == null)
             {
-                textBlock.Text = value ?? string.Empty;
-                textBlock.TextChanged += TextBlock_TextChanged;
+                textBox.Text = value ?? string.Empty;
+                textBox.TextChanged += TextBox_TextChanged;
             }
             else
             {
-                // Reference check skips re-assigning the very string that TextBlock_TextChanged
+                // Reference check skips re-assigning the very string that TextBox_TextChanged
                 // just pushed, avoiding a needless Text set during the typing round trip.
-                if (ReferenceEquals(textBlock.Text, value) == false)
+                if (ReferenceEquals(textBox.Text, value) == false)
                 {
-                    textBlock.Text = value ?? string.Empty;
+                    textBox.Text = value ?? string.Empty;
                 }
             }
         }
