@@ -111,11 +111,11 @@ namespace Common.UI.Xaml
         {
             // Roaming settings are used, so acceptance made on one device carries over to the
             // user's other devices.
-            var localSettings = ApplicationData.Current.RoamingSettings.Values;
+            var roamingSettings = ApplicationData.Current.RoamingSettings.Values;
 
             // Anything other than a stored boolean true, including a missing key, counts as not
             // accepted, so the dialog is shown again.
-            if (!true.Equals(localSettings["IsPrivacyAccepted"]))
+            if (!true.Equals(roamingSettings["IsPrivacyAccepted"]))
             {
                 try
                 {
@@ -126,7 +126,7 @@ namespace Common.UI.Xaml
 
                     if (isPrivacyAccepted == DialogResult.OK)
                     {
-                        localSettings["IsPrivacyAccepted"] = true;
+                        roamingSettings["IsPrivacyAccepted"] = true;
                     }
                     else
                     {

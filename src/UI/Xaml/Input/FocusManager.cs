@@ -39,11 +39,11 @@ namespace Common.UI.Xaml.Input
                         current.LostFocus += current_LostFocus;
                     }
 
-                    var t = FocusChanged;
-                    if (t != null)
+                    var eventHandler = FocusChanged;
+                    if (eventHandler != null)
                     {
                         // The sender is the new element and may be null when nothing has focus.
-                        t(current, EventArgs.Empty);
+                        eventHandler(current, EventArgs.Empty);
                     }
                 }
             }
